@@ -1,0 +1,39 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace AutoInstPelleno {
+   class Program {
+      static void Main(string[] args) {
+         // args[0] is the install folder and args[1] the data folder; with no arguments this
+         // throws. The template path is relative, so it resolves against the current working
+         // directory.
+         if (File.Exists(args[0] + @"\Promize\Presetup_Pelleno-IsaETA.exe") &&
+            File.Exists(args[0] + @"\Promize\setupPromize_IsaETA-Pelleno.exe") &&
+            File.Exists(@"..\\Pelleno\\autoInstPatron.ini")) {
+
+            string[] lines = File.ReadAllLines(@"..\\Pelleno\\autoInstPatron.ini", System.Text.Encoding.Default);
+            string linefinale = string.Empty;
+            for (int i = 0; i < lines.Length; i++) {
+               // Programs are replaced before folders, since "CheminInstallDossiers" does not
+               // contain "CheminInstallProgrammes".
+               lines[i] = lines[i].Replace("CheminInstallProgrammes", args[0]);
+               lines[i] = lines[i].Replace("CheminInstallDossiers", args[1]);
+               linefinale = linefinale + lines[i] + Environment.NewLine;
+            }
+            File.WriteAllLines(args[0] + @"\\autoInst.ini", lines, System.Text.Encoding.Default);
+            ProcessStartInfo processeur = new ProcessStartInfo()
+            {
+               FileName = @args[0] + @"\Promize\" + "Presetup_Pelleno-IsaETA.exe",
+               WorkingDirectory = @args[0]
+            };
+            var process = Process.Start(processeur);
+            // Waits at most 60000 ms (one minute), then deletes the settings file even if
+            // pre-setup still runs.
+            process.WaitForExit(60000);
+
+            File.Delete(args[0] + @"\\autoInst.ini");
+         }
+      }
+   }
+}
