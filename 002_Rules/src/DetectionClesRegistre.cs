@@ -118,9 +118,9 @@ namespace Rules
                     var subKeyNT = NTKey.GetSubKeyNames();
                     foreach (var subnt in subKeyNT)
                     {
-                        // The subkey name is only a containment pre-filter; the exact match on
-                        // GCWName decides the result.
-                        if (subnt.Contains(NomService))
+                        // The subkey name is only a containment pre-filter, in any case since key
+                        // names ignore it; the exact match on GCWName decides the result.
+                        if (subnt.ToUpper().Contains(NomService.ToUpper()))
                         {
                             var val = NTKey.OpenSubKey(subnt).GetValue("GCWName");
                             if (val != null && string.Equals(val.ToString(), NomService, StringComparison.CurrentCulture))

@@ -19,7 +19,7 @@ namespace ViderDossierUpdater
 
                 // Skips the cleanup when running from inside a LastSetup folder, so the tool never
                 // deletes the folder it was started from. The match ignores case.
-                if (!CurrentDir.ToUpper().Contains(@"\LASTSETUP"))
+                if (!CurrentDir.ToUpper().Contains(Path.DirectorySeparatorChar + "LASTSETUP"))
                 {
 
                     string sBasePath = GetLastInstallPath(@"SOFTWARE\Wow6432Node\Lanlavik\Applications\GCW");

@@ -110,13 +110,13 @@ namespace LanceurSetup
                 foreach (var ss in serverSubKeyName)
                 {
                     // On a forcément un des 2 noms.
-                    if (!(ss.Contains("IS-GC") || ss.Contains("IS-CV")))
+                    if (!(ss.ToUpper().Contains("IS-GC") || ss.ToUpper().Contains("IS-CV")))
                         continue;
                     var gcwKey = serverKey.OpenSubKey(ss);
                     object installPath = gcwKey.GetValue("GCWName");
                     if (installPath == null)
                         continue;
-                    // The subkey name only needs to contain the text, but GCWName must equal it
+                    // The subkey name only needs to contain the text, in any case, but GCWName must equal it
                     // exactly.
                     if (!String.Equals(installPath.ToString(), "IS-GC", StringComparison.CurrentCulture) && !String.Equals(installPath.ToString(), "IS-CV", StringComparison.CurrentCulture))
                         continue;

@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using LanceurSetup.Properties;
+using Rules.Properties;
 
 namespace LanceurSetup
 {
