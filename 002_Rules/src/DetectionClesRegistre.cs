@@ -118,8 +118,8 @@ namespace Rules
                     var subKeyNT = NTKey.GetSubKeyNames();
                     foreach (var subnt in subKeyNT)
                     {
-                        // The subkey name is only a containment pre-filter, in any case since key
-                        // names ignore it; the exact match on GCWName decides the result.
+                        // The subkey name is only a containment pre-filter, whatever its case since
+                        // key names ignore case; the exact match on GCWName decides the result.
                         if (subnt.ToUpper().Contains(NomService.ToUpper()))
                         {
                             var val = NTKey.OpenSubKey(subnt).GetValue("GCWName");
