@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using Rules;
@@ -10,11 +11,13 @@ namespace Tests
 	{
 		const string Applications = @"SOFTWARE\Lanlavik\Applications\";
 
-		/// <summary>Lays the launcher out as the README does and runs it until IsaExplore records its start.</summary>
-		static string RunUntilIsaExplore()
+		/// <summary>Lays the launcher out as the README does, runs it, clicks the button given on its dialog and returns
+		/// what the stand-in of the program started recorded: IsaExplore, which runs in GCW, or DualSetupLauncher.</summary>
+		static string RunUntilStarted(string program = "IsaExplore.exe", string button = null)
 		{
 			string app = Machine.NewFolder();
 			string gcw = Machine.Folder(app, "GCW");
+			string folder = program == "IsaExplore.exe" ? gcw : app;
 			Machine.Lay(app, "LanceurCuve.exe", "Rules.dll");
 			Machine.LayStandIn(app, "DualSetupLauncher.exe");
 			// Mono looks for .\IsaExplore.exe from the current folder, then opens it from its working folder GCW.
@@ -22,10 +25,13 @@ namespace Tests
 			Machine.LayStandIn(gcw, "IsaExplore.exe");
 			using (var process = Machine.Start(app, "LanceurCuve.exe"))
 			{
+				if (button != null)
+					Machine.Answer(button);
 				// The launcher stays open for an hour once its work is done.
-				string log = Machine.StandInLog(gcw);
+				string log = Machine.StandInLog(folder);
 				process.Kill();
-				Assert.Contains("Working folder: " + gcw, log);
+				Assert.Contains("Started: " + program, log);
+				Assert.Contains("Working folder: " + folder, log);
 				return log;
 			}
 		}
@@ -34,9 +40,7 @@ namespace Tests
 		public void NoInstallation_StartsIsaExploreWithAccueilCV()
 		{
 			Machine.ClearRegistry();
-			string log = RunUntilIsaExplore();
-			Assert.Contains("Started: IsaExplore.exe", log);
-			Assert.Contains("Arguments: accueilCV.ini", log);
+			Assert.Contains("Argument: accueilCV.ini", RunUntilStarted());
 		}
 
 		[Theory]
@@ -52,7 +56,18 @@ namespace Tests
 			Machine.SetValue(Applications + @"GCW\InstallPaths", install, "");
 			if (autoInst != null)
 				File.WriteAllText(Path.Combine(Machine.Folder(install, "..", "IsaCEWp"), "AutoInst.ini"), autoInst);
-			Assert.Contains("Arguments: accueilCV.ini", RunUntilIsaExplore());
+			Assert.Contains("Argument: accueilCV.ini", RunUntilStarted());
+		}
+
+		[Fact]
+		public void OneIsacuveInstallationUnderAFolderWithSpaces_YesStartsDualSetupLauncherOnItsAutoInst()
+		{
+			Machine.ClearRegistry();
+			string install = Machine.Folder(Machine.NewFolder(), "Program Files", "IsaCEWf");
+			string autoInst = Path.Combine(Machine.Folder(install, "..", "IsaCEWp"), "AutoInst.ini");
+			File.WriteAllText(autoInst, "ModeleId={919BF339-78A7-4B6C-AA1E-EF355A61C20F}");
+			Machine.SetValue(Applications + @"GCW\InstallPaths", install, "");
+			Assert.Contains("Argument: -a" + autoInst + Environment.NewLine, RunUntilStarted("DualSetupLauncher.exe", "Yes"));
 		}
 
 		static string[] Found()

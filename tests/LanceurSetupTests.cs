@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using LanceurSetup;
@@ -30,7 +31,43 @@ namespace Tests
 
 			string log = Machine.StandInLog(gc);
 			Assert.Contains("Started: IsaExplore.exe", log);
-			Assert.Contains("Arguments: Accueil.ini", log);
+			Assert.Contains("Argument: Accueil.ini", log);
+		}
+
+		/// <summary>Lays out one GC installation under a folder with spaces and the launcher as the README does,
+		/// runs it and clicks Yes; returns the folder that holds DualSetupLauncher.exe.</summary>
+		static string RunAndAnswerYes(bool withDualSetupLauncher, out string autoInst)
+		{
+			Machine.ClearRegistry();
+			string install = Machine.Folder(Machine.NewFolder(), "Program Files", "IsaGCWf");
+			autoInst = Path.Combine(Machine.Folder(install, "Param.GC"), "AutoInst.ini");
+			File.WriteAllText(autoInst, "ModeleId={9B7CC8C7-91B7-422a-AF20-CE4BE3EB7927}");
+			Machine.SetValue(GCW + @"\InstallPaths", install, "");
+			string root = Machine.NewFolder();
+			string gc = Machine.Folder(root, "GC");
+			Machine.Lay(gc, "LanceurSetup.exe");
+			if (withDualSetupLauncher)
+				Machine.LayStandIn(root, "DualSetupLauncher.exe");
+			using (var process = Machine.Start(gc, "LanceurSetup.exe"))
+			{
+				Machine.Answer("Yes");
+				Assert.True(process.WaitForExit(30000), "LanceurSetup did not end");
+				Assert.Equal(0, process.ExitCode);
+			}
+			return root;
+		}
+
+		[Fact]
+		public void OneInstallationUnderAFolderWithSpaces_YesStartsDualSetupLauncherOnItsAutoInst()
+		{
+			string root = RunAndAnswerYes(true, out string autoInst);
+			Assert.Contains("Argument: -a" + autoInst + Environment.NewLine, Machine.StandInLog(root));
+		}
+
+		[Fact]
+		public void WithoutDualSetupLauncher_YesEndsNormally()
+		{
+			RunAndAnswerYes(false, out _);
 		}
 
 		[Fact]

@@ -84,6 +84,17 @@ namespace Tests
 				Assert.True(process.WaitForExit(60000), program + " did not end");
 		}
 
+		/// <summary>Clicks the button of the dialog once it is on the display of the test run (README: under xvfb-run).</summary>
+		public static void Answer(string button)
+		{
+			var click = new ProcessStartInfo("xdotool", "search --sync --onlyvisible --name ^" + button + "$ mousemove --window %1 10 10 click 1")
+			{
+				UseShellExecute = false
+			};
+			using (Process xdotool = Process.Start(click))
+				Assert.True(xdotool.WaitForExit(30000), "no " + button + " button on the display");
+		}
+
 		/// <summary>What the setup stand-in in the folder recorded, waiting for it up to the seconds given; null if it was not started.</summary>
 		public static string StandInLog(string folder, int seconds = 30)
 		{

@@ -2,6 +2,7 @@ using Microsoft.Win32;
 using Rules.Properties;
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -199,8 +200,8 @@ namespace Rules
                                     // executable next to this assembly.
                                     process.StartInfo.FileName = ".\\DualSetupLauncher.exe";
                                     // -a and the file path are joined with no space between them,
-                                    // and the path is not quoted.
-                                    process.StartInfo.Arguments = "-a" + AutoInst.FullName + " " + repCourante;
+                                    // and the path is quoted so that spaces in it stay in one argument.
+                                    process.StartInfo.Arguments = "-a\"" + AutoInst.FullName + "\" " + repCourante;
                                     process.StartInfo.WorkingDirectory = GetCurrentAssemblyPath();
 
                                     process.StartInfo.UseShellExecute = true;
@@ -210,7 +211,7 @@ namespace Rules
                             }
                             else LancerIsaExplore();
                         }
-                        catch (InvalidProgramException ex)
+                        catch (Win32Exception ex)
                         {
                             Trace.WriteLine(ex.Message);
                         }
@@ -247,7 +248,7 @@ namespace Rules
                     process.Start();
                 }
             }
-            catch (InvalidProgramException ex)
+            catch (Win32Exception ex)
             {
                 Trace.WriteLine(ex.Message);
             }

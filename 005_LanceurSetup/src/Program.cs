@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
@@ -172,9 +173,9 @@ namespace LanceurSetup
                                         // directory, which is this executable's folder, so the
                                         // launcher is expected one level up.
                                         p.StartInfo.FileName = "..\\DualSetupLauncher.exe";
-                                        // No space after -a and no quotes, so an ini path
-                                        // containing spaces splits into several arguments.
-                                        p.StartInfo.Arguments = "-a" + autoInst.FullName + " " + modele;
+                                        // No space after -a; the ini path is quoted so that spaces
+                                        // in it stay in one argument.
+                                        p.StartInfo.Arguments = "-a\"" + autoInst.FullName + "\" " + modele;
                                         p.StartInfo.WorkingDirectory = GetCurrentAssemblyPath();
                                         p.StartInfo.UseShellExecute = true;
                                         p.StartInfo.CreateNoWindow = true;
@@ -189,7 +190,7 @@ namespace LanceurSetup
                                     LancerIsaExplore();
                                 }
                             }
-                            catch (InvalidProgramException ex)
+                            catch (Win32Exception ex)
                             {
                                 Trace.WriteLine(ex.Message);
                             }
@@ -214,7 +215,7 @@ namespace LanceurSetup
                     p.Start();
                 }
             }
-            catch (InvalidProgramException ex)
+            catch (Win32Exception ex)
             {
                 Trace.WriteLine(ex.Message);
             }

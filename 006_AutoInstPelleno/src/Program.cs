@@ -28,9 +28,8 @@ namespace AutoInstPelleno {
                WorkingDirectory = @args[0]
             };
             var process = Process.Start(processeur);
-            // Waits at most 60000 ms (one minute), then deletes the settings file even if
-            // pre-setup still runs.
-            process.WaitForExit(60000);
+            // Waits for the pre-setup to end before deleting the settings file it reads.
+            process.WaitForExit();
 
             File.Delete(args[0] + @"\\autoInst.ini");
          }

@@ -1,6 +1,6 @@
 // Stand-in for the product's own setup programs DualSetupLauncher.exe, IsaExplore.exe and
 // Presetup_Pelleno-IsaETA.exe, which can't be had here. Copied under one of those names, it only
-// records that it was started: its file name, its working folder, its arguments and the lines of an
+// records that it was started: its file name, its working folder, each of its arguments and the lines of an
 // autoInst.ini in its working folder. It prints the record and appends it to SetupStandIn.log beside itself.
 using System;
 using System.IO;
@@ -17,7 +17,8 @@ namespace SetupStandIn
 			var record = new StringBuilder();
 			record.AppendLine("Started: " + Path.GetFileName(self));
 			record.AppendLine("Working folder: " + Environment.CurrentDirectory);
-			record.AppendLine("Arguments: " + string.Join(" ", args));
+			foreach (string arg in args)
+				record.AppendLine("Argument: " + arg);
 			if (File.Exists("autoInst.ini"))
 			{
 				foreach (string line in File.ReadAllLines("autoInst.ini"))

@@ -106,8 +106,11 @@ namespace Lanlavik.Progiciel.Windows.TaskService.ServiceNT
 		protected override void OnStop()
 		{
 			base.OnStop();
-			// The client is null if initialisation never created it, for example when Stop comes
-			// before the init thread gets that far.
+			// Waits for the init thread, so a client it is still creating is stopped too; the init
+			// thread itself calls Stop when the client fails to start.
+			if (_initThread != null && _initThread != Thread.CurrentThread)
+				_initThread.Join();
+			// The client is null if initialisation never created it.
 			if (_taskManagerClient != null)
 			{
 				_taskManagerClient.Stop();
