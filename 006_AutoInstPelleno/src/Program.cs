@@ -1,4 +1,3 @@
-using System;
 using System.Diagnostics;
 using System.IO;
 
@@ -13,21 +12,19 @@ namespace AutoInstPelleno {
             File.Exists(@"..\\Pelleno\\autoInstPatron.ini")) {
 
             string[] lines = File.ReadAllLines(@"..\\Pelleno\\autoInstPatron.ini", System.Text.Encoding.Default);
-            string linefinale = string.Empty;
             for (int i = 0; i < lines.Length; i++) {
                // Programs are replaced before folders, since "CheminInstallDossiers" does not
                // contain "CheminInstallProgrammes".
                lines[i] = lines[i].Replace("CheminInstallProgrammes", args[0]);
                lines[i] = lines[i].Replace("CheminInstallDossiers", args[1]);
-               linefinale = linefinale + lines[i] + Environment.NewLine;
             }
             File.WriteAllLines(args[0] + @"\\autoInst.ini", lines, System.Text.Encoding.Default);
-            ProcessStartInfo processeur = new ProcessStartInfo()
+            ProcessStartInfo startInfo = new ProcessStartInfo()
             {
-               FileName = @args[0] + @"\Promize\" + "Presetup_Pelleno-IsaETA.exe",
-               WorkingDirectory = @args[0]
+               FileName = args[0] + @"\Promize\" + "Presetup_Pelleno-IsaETA.exe",
+               WorkingDirectory = args[0]
             };
-            var process = Process.Start(processeur);
+            var process = Process.Start(startInfo);
             // Waits for the pre-setup to end before deleting the settings file it reads.
             process.WaitForExit();
 
