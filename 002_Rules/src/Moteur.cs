@@ -35,18 +35,18 @@ namespace Rules
         public static void LancerInstallSetupSelonExistant()
         {
             //récupération du/des repertoires de(s) installation(s) existante(s).
-            List<DirectoryInfo> reperoiresExistants = DetectionClesRegistre.TrouverAncienSetup();
+            List<DirectoryInfo> repertoiresExistants = DetectionClesRegistre.TrouverAncienSetup();
             // Automatic setup only runs when exactly one installation is found; zero or several
             // leave the choice to the user through IsaExplore.
-            if (reperoiresExistants.Count != 1) //si pas d'installation ou +d'une installation, alors lancement d'IsaExplore
+            if (repertoiresExistants.Count != 1) //si pas d'installation ou +d'une installation, alors lancement d'IsaExplore
             {
-                Trace.WriteLine("Nombre d'applications détectées : " + reperoiresExistants.Count);
+                Trace.WriteLine("Nombre d'applications détectées : " + repertoiresExistants.Count);
                 Trace.WriteLine("Lancement IsaExplore.exe");
                 LancerIsaExplore();
             }
             else
             { // lancement de l'installation automatique
-                Trace.WriteLine("1 application détectée : " + reperoiresExistants[0].FullName);
+                Trace.WriteLine("1 application détectée : " + repertoiresExistants[0].FullName);
 
                 Trace.WriteLine("détection de l'autoInst.ini");
                 FileInfo AutoInst = null;
@@ -56,18 +56,18 @@ namespace Rules
                 // The parent of this directory is where a newer installation keeps the
                 // RepertoirePrograme folder, so the path depends on the registry entry pointing
                 // one level below it.
-                DirectoryInfo dir = new DirectoryInfo(reperoiresExistants[0].FullName);
+                DirectoryInfo dir = new DirectoryInfo(repertoiresExistants[0].FullName);
 
                 Trace.WriteLine("chemin a verifier : " + Path.Combine(dir.Parent.FullName, RepertoirePrograme + "\\AutoInst.ini"));
                 // The older layout is checked first, with Param.GC inside the detected directory;
                 // if both layouts exist, the older one wins.
-                if (File.Exists(Path.Combine(reperoiresExistants[0].FullName, "Param.GC\\AutoInst.ini")))
+                if (File.Exists(Path.Combine(repertoiresExistants[0].FullName, "Param.GC\\AutoInst.ini")))
                 {
                     Trace.WriteLine("Ancienne install");
                     // Remembered because the install location shown to the user is two levels
                     // above the file in this layout and one level above it in the newer one.
                     EstAncienneInstall = true;
-                    AutoInst = new FileInfo(Path.Combine(reperoiresExistants[0].FullName, "Param.GC\\AutoInst.ini"));
+                    AutoInst = new FileInfo(Path.Combine(repertoiresExistants[0].FullName, "Param.GC\\AutoInst.ini"));
                 }
                 else if (File.Exists(Path.Combine(dir.Parent.FullName, RepertoirePrograme + "\\AutoInst.ini")))
                 {
@@ -123,7 +123,7 @@ namespace Rules
                     {
                         // Each case below appends a model file name to this argument; -m and the
                         // path are passed on unchanged to DualSetupLauncher.
-                        string repCourante = @"-mGCW\GC\GC\Modeles\";
+                        string modele = @"-mGCW\GC\GC\Modeles\";
                         string typeinstall = string.Empty;
                         // Guid.ToString() gives lowercase digits with hyphens and no braces, so
                         // the case labels have to be written in that form.
@@ -131,13 +131,13 @@ namespace Rules
                         {
                             //monoposte
                             case "9b7cc8c7-91b7-422a-af20-ce4be3eb7927":
-                                repCourante += "GC.modele";
+                                modele += "GC.modele";
                                 typeinstall = "Gestion commerciale sur poste seul";
 
                                 break;
                             //saisie décentralisée
                             case "24b13004-dfb5-47f2-bc2d-ad314178aa2a":
-                                repCourante += "GC_Decentralise.modele";
+                                modele += "GC_Decentralise.modele";
                                 typeinstall = "Saisie décentralisée";
                                 break;
                             //poste à poste principal
@@ -147,7 +147,7 @@ namespace Rules
                                 // interactive menu.
                                 if (DetectionClesRegistre.VerifierPostePrincipalPourInstallReseau() == true)
                                 {
-                                    repCourante += "GC_Reseau.modele";
+                                    modele += "GC_Reseau.modele";
                                     typeinstall = "Poste à poste sur poste principal";
                                 }
                                 else
@@ -160,12 +160,12 @@ namespace Rules
                                 break;
                             //TSE
                             case "44898438-5ab0-4797-9970-ecc569d63b79":
-                                repCourante += "GC_Tse.modele";
+                                modele += "GC_Tse.modele";
                                 typeinstall = "TSE";
                                 break;
                             //isacuve
                             case "919bf339-78a7-4b6c-aa1e-ef355a61c20f":
-                                repCourante += "Isacuve.modele";
+                                modele += "Isacuve.modele";
                                 typeinstall = "Isacuve sur ordinateur seul";
 
                                 break;
@@ -178,7 +178,7 @@ namespace Rules
                         }
 
                         Trace.WriteLine("Lancement installation automatique");
-                        Trace.WriteLine("arguments passés au DualSetupLauncher :" + "-a" + AutoInst.FullName + " " + repCourante);
+                        Trace.WriteLine("arguments passés au DualSetupLauncher :" + "-a" + AutoInst.FullName + " " + modele);
                         try
                         {
 
@@ -201,7 +201,7 @@ namespace Rules
                                     process.StartInfo.FileName = ".\\DualSetupLauncher.exe";
                                     // -a and the file path are joined with no space between them,
                                     // and the path is quoted so that spaces in it stay in one argument.
-                                    process.StartInfo.Arguments = "-a\"" + AutoInst.FullName + "\" " + repCourante;
+                                    process.StartInfo.Arguments = "-a\"" + AutoInst.FullName + "\" " + modele;
                                     process.StartInfo.WorkingDirectory = GetCurrentAssemblyPath();
 
                                     process.StartInfo.UseShellExecute = true;
