@@ -36,10 +36,10 @@ namespace LanceurSetup
                 if (appKey != null)
                 {
                     // "GCW" takes precedence over "GC"; only one of them is ever searched.
-                    var paramgc = (appKey.OpenSubKey("GCW") ?? appKey.OpenSubKey("GC"));
-                    if (paramgc != null)
+                    var applicationKey = appKey.OpenSubKey("GCW") ?? appKey.OpenSubKey("GC");
+                    if (applicationKey != null)
                     {
-                        var installPathsKey = paramgc.OpenSubKey(LanlavikApplicationInstallPathsKey);
+                        var installPathsKey = applicationKey.OpenSubKey(LanlavikApplicationInstallPathsKey);
                         // Cela signifie que GC est installé.
                         // Notre dll est dans Services.
                         // ReSharper disable once UseNullPropagation
@@ -66,7 +66,7 @@ namespace LanceurSetup
                         // configuration folder was found.
                         if (!hasConfigurationDisqueDur)
                         {
-                            var lastinstallprograms = paramgc.GetValue("LastInstallPrograms") as string;
+                            var lastinstallprograms = applicationKey.GetValue("LastInstallPrograms") as string;
                             if (!string.IsNullOrEmpty(lastinstallprograms))
                             {
                                 // The returned folder is the Services subfolder, for example a
@@ -113,12 +113,12 @@ namespace LanceurSetup
                     if (!(ss.ToUpper().Contains("IS-GC") || ss.ToUpper().Contains("IS-CV")))
                         continue;
                     var gcwKey = serverKey.OpenSubKey(ss);
-                    object installPath = gcwKey.GetValue("GCWName");
-                    if (installPath == null)
+                    object gcwName = gcwKey.GetValue("GCWName");
+                    if (gcwName == null)
                         continue;
                     // The subkey name only needs to contain the text, in any case, but GCWName must equal it
                     // exactly.
-                    if (!String.Equals(installPath.ToString(), "IS-GC", StringComparison.CurrentCulture) && !String.Equals(installPath.ToString(), "IS-CV", StringComparison.CurrentCulture))
+                    if (!String.Equals(gcwName.ToString(), "IS-GC", StringComparison.CurrentCulture) && !String.Equals(gcwName.ToString(), "IS-CV", StringComparison.CurrentCulture))
                         continue;
                     return true;
                 }

@@ -18,10 +18,10 @@ namespace LanceurSetup
         {
             // Path.GetTempPath ends with a separator, so plain concatenation gives a valid path.
             // Deleting first means the log only holds the current run.
-            var tempFile = new FileInfo(Path.GetTempPath() + "LogDetectionSetup.txt");
-            if (File.Exists(tempFile.FullName))
-                File.Delete(tempFile.FullName);
-            var listener = new TextWriterTraceListener(tempFile.FullName);
+            var logFile = new FileInfo(Path.GetTempPath() + "LogDetectionSetup.txt");
+            if (File.Exists(logFile.FullName))
+                File.Delete(logFile.FullName);
+            var listener = new TextWriterTraceListener(logFile.FullName);
             Trace.Listeners.Add(listener);
             // AutoFlush keeps the log complete even if a started process or an exception ends the
             // run early.
